@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class UnityAds {
+	public void InitializeAds() {
+	}
+
+	public void ShowAdvert() {
+		Debug.LogError("Attempt to play advert but UnityAds is not enabled.");
+	}
+
+	public void ShowRewardedAdvert(VelnoLia.TunnelRush.AdvertManager.RewardedAdCompleted callback) {
+		Debug.LogError("Attempt to play advert but UnityAds is not enabled.");
+		if(callback != null) {
+			callback(true);
+		}
+	}
+}
