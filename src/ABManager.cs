@@ -44,6 +44,7 @@ public class ABManager : MonoBehaviour {
 	}
 	
 	public static void SendInfo () {
+		instance.StartCoroutine(instance.DoPost());
 	}
 	
 	private static string Language () {

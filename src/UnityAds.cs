@@ -8,7 +8,7 @@ public class UnityAds {
 		Debug.LogError("Attempt to play advert but UnityAds is not enabled.");
 	}
 
-	public void ShowRewardedAdvert(VelnoLia.TunnelRush.AdvertManager.RewardedAdCompleted callback) {
+	public void ShowRewardedAdvert(AdvertManager.RewardedAdCompleted callback) {
 		Debug.LogError("Attempt to play advert but UnityAds is not enabled.");
 		if(callback != null) {
 			callback(true);

@@ -43,7 +43,7 @@ namespace VelnoLia.TunnelRush
 		protected override void OnAboutToShow (TransitionDirection transition)
 		{
 			if (transition == TransitionDirection.ForwardTransition) {
-				if (GameManager.Player.inputMode == Player.InputMode.SwipeMode) {
+				if (GameManager.Player.inputMode == PlayerControl.MobileInputMode.Touch) {
 					SimpleTweener.AddTween<Vector2>(() => new Vector2(0, 180), x => leftArrow.anchoredPosition = x, new Vector2(150, 180), 0.5f);
 					SimpleTweener.AddTween<Vector2>(() => new Vector2(0, 180), x => rightArrow.anchoredPosition = x, new Vector2(-150, 180), 0.5f);
 

@@ -64,7 +64,7 @@ namespace VelnoLia.TunnelRush
 			menus.Add (screen.name,screen);
 		}
 		
-		private void OpenMenuScreen(string name, SimpleTween.Callback callback = null, TransitionDirection transition = TransitionDirection.Forward)
+		private void OpenMenuScreen(string name, SimpleTween.Callback callback = null, TransitionDirection transition = TransitionDirection.ForwardTransition)
 		{
 			if (!menus.ContainsKey(name)){ Debug.LogError("No Menu Found Named "+name); return;}
 			
@@ -94,15 +94,15 @@ namespace VelnoLia.TunnelRush
 	        }
 		}
 		
-		private void OpenMenuScreen(GUIScreen screen, SimpleTween.Callback callback = null, TransitionDirection transition = TransitionDirection.Forward)
+		private void OpenMenuScreen(GUIScreen screen, SimpleTween.Callback callback = null, TransitionDirection transition = TransitionDirection.ForwardTransition)
 		{
 	        // Forward pushes the target and Backward removes the current screen, so the top of the
 	        // stack stays the screen being shown.
-	        if (transition == TransitionDirection.Forward && screen != null)
+	        if (transition == TransitionDirection.ForwardTransition && screen != null)
 	        {
 	            menuStack.Add(screen);
 	        }
-	        else if (transition == TransitionDirection.Backward)
+	        else if (transition == TransitionDirection.BackwardTransition)
 	        {
 	            menuStack.Remove(currentScreen);
 	        }
@@ -163,19 +163,19 @@ namespace VelnoLia.TunnelRush
 		        {
 		            if (currentChrome != null)
 		            {
-		                currentChrome.HideMenu(TransitionDirection.Backward);
+		                currentChrome.HideMenu(TransitionDirection.BackwardTransition);
 		                currentChrome = null;
 		            }
 
 		            if (callback != null) callback();
 		        }
-		        ,TransitionDirection.Backward);
+		        ,TransitionDirection.BackwardTransition);
 	        }
 	        else
 	        {
 	            // Reopens the screen below the top; the Backward branch removes the top before the
 	            // transition starts.
-	            OpenMenuScreen(menuStack[menuStack.Count - 2], callback, TransitionDirection.Backward);
+	            OpenMenuScreen(menuStack[menuStack.Count - 2], callback, TransitionDirection.BackwardTransition);
 	        }
 	    }
 

@@ -34,7 +34,7 @@ namespace VelnoLia.TunnelRush {
 			base.Initialise();
 		}
 
-		protected override void OnAboutToShow( GUIScreen.TransitionDirection transition ) {
+		protected override void OnAboutToShow( TransitionDirection transition ) {
 			
 			Debug.Log("Settings Screen");
 
