@@ -81,20 +81,26 @@ namespace Host {
 			parts.Add(string.Format(CultureInfo.InvariantCulture, "[{0:0.00}s]", Time.realtimeSinceStartup));
 			parts.Add(GameManager.CurrentState + (Time.timeScale == 0 ? " (time stopped)" : ""));
 			GUIScreen screen = MenuControl.CurrentScreen;
-			parts.Add("screen " + (screen != null ? screen.name : "-") + (Find("Canvas/LoadingScreen").gameObject.activeSelf ? " + loading" : ""));
-			if (Find("Canvas/HUD").gameObject.activeSelf) {
-				parts.Add("HUD " + Find("Canvas/HUD/DistancePanel/Distance").GetComponent<Text>().text + " " + Find("Canvas/HUD/SpeedPanel/Speed").GetComponent<Text>().text);
-			}
+			parts.Add("screen " + (screen != null ? screen.name + ScreenTexts(screen) : "-") + (Find("Canvas/LoadingScreen").gameObject.activeSelf ? " + loading" : ""));
 			Transform popup = Find("Canvas/InfoPopup");
 			if (popup.GetComponent<CanvasGroup>().alpha > 0) parts.Add("popup \"" + popup.GetComponent<Text>().text + "\"");
 			Transform player = GameManager.Player.transform;
-			parts.Add(string.Format(CultureInfo.InvariantCulture, "player {0:0}deg", Angle(player.position)));
+			Vector3 p = player.position;
+			parts.Add(string.Format(CultureInfo.InvariantCulture, "player {0:0}deg r{1:0.0}", Angle(p), new Vector3(p.x, p.y).magnitude));
 			IEnumerable<string> ahead = Find("LevelManager").GetComponentsInChildren<BoxCollider>()
 				.Where(c => c.transform.position.z > player.position.z - 1)
 				.OrderBy(c => c.transform.position.z).Take(4)
 				.Select(c => string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0}m", c.name, c.name == "Gate" ? "across" : Angle(c.transform.position).ToString("0", CultureInfo.InvariantCulture) + "deg", c.transform.position.z - player.position.z));
 			parts.Add("ahead: " + string.Join(", ", ahead));
 			return string.Join(" | ", parts);
+		}
+
+		// The texts shown on a screen; a locked button's in brackets.
+		static string ScreenTexts(GUIScreen screen) {
+			return string.Concat(screen.GetComponentsInChildren<Text>().Where(t => t.text != "").Select(t => {
+				Button button = t.transform.parent.GetComponent<Button>();
+				return button != null && !button.interactable ? " [" + t.text + "]" : " \"" + t.text + "\"";
+			}));
 		}
 
 		// Round the tunnel's axis: 0 at the bottom, positive towards +x.

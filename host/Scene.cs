@@ -165,14 +165,15 @@ namespace Host {
 			levels.repeatFromLevel = 1;
 			Section("MenuSection", levels.transform, null, null, 10, plain);
 			Transform level1 = Add("Level1", levels.transform, typeof(LevelParent)).transform;
-			Section("Warmup", level1, plain, sectionEndFaster, 4, obstacle, coin, plain);
-			Section("Spinners", level1, null, sectionEnd, 5, obstacle, spinner, coin);
+			Section("Warmup", level1, coin, sectionEndFaster, 3, obstacle, plain, coin);
+			Section("Spinners", level1, obstacle, sectionEnd, 4, spinner, coin, plain);
 			Transform level2 = Add("Level2", levels.transform, typeof(LevelParent)).transform;
-			Section("Sliders", level2, plain, sectionEndFaster, 5, obstacle, slider, coin);
-			Section("Outside", level2, outside, inside, 14, jumpPad, plain);
-			Section("Swingers", level2, null, sectionEnd, 5, swinger, spinner, obstacle);
+			Section("Sliders", level2, slider, sectionEndFaster, 3, obstacle, coin);
+			Section("Swingers", level2, swinger, sectionEnd, 3, spinner);
+			Section("Outside", level2, outside, inside, 20, jumpPad, plain);
+			Section("Return", level2, null, sectionEnd, 4, obstacle, coin, swinger);
 			Transform level3 = Add("Level3", levels.transform, typeof(LevelParent)).transform;
-			Section("Mixed", level3, plain, sectionEndFaster, 6, slider, swinger, spinner, obstacle);
+			Section("Mixed", level3, spinner, sectionEndFaster, 5, slider, swinger, spinner, obstacle);
 			Section("Final", level3, null, sectionEnd, 6, obstacle, spinner, coin, slider);
 		}
 
