@@ -165,7 +165,7 @@ namespace Host {
 			levels.repeatFromLevel = 1;
 			Section("MenuSection", levels.transform, null, null, 10, plain);
 			Transform level1 = Add("Level1", levels.transform, typeof(LevelParent)).transform;
-			Section("Warmup", level1, coin, sectionEndFaster, 3, obstacle, plain, coin);
+			Section("Warmup", level1, coin, sectionEndFaster, 3, obstacle);
 			Section("Spinners", level1, obstacle, sectionEnd, 4, spinner, coin, plain);
 			Transform level2 = Add("Level2", levels.transform, typeof(LevelParent)).transform;
 			Section("Sliders", level2, slider, sectionEndFaster, 3, obstacle, coin);
