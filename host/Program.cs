@@ -34,26 +34,30 @@ namespace Host {
 		public static bool Run(string command) {
 			string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) return true;
-			switch (words[0]) {
-				case "wait":
-					Wait(Number(words[1]));
-					break;
-				case "click":
-					Transform target = Find(words[1]);
-					if (target != null && words.Length > 2) target = target.GetChild(int.Parse(words[2]) - 1);
-					Button button = target != null ? target.GetComponent<Button>() : null;
-					Console.WriteLine(button == null ? "No button at " + words[1] : button.Press() ? "Pressed " + button.name : button.name + " can't be pressed now");
-					break;
-				case "steer":
-					Input.axes["Horizontal"] = Number(words[1]);
-					Wait(Number(words[2]));
-					Input.axes["Horizontal"] = 0;
-					break;
-				case "quit":
-					return false;
-				default:
-					Console.WriteLine("Commands: wait S, click PATH [K], steer X S, quit");
-					break;
+			try {
+				switch (words[0]) {
+					case "wait":
+						Wait(Number(words[1]));
+						break;
+					case "click":
+						Transform target = Find(words[1]);
+						if (target != null && words.Length > 2) target = target.GetChild(int.Parse(words[2]) - 1);
+						Button button = target != null ? target.GetComponent<Button>() : null;
+						Console.WriteLine(button == null ? "No button at " + words[1] : button.Press() ? "Pressed " + button.name : button.name + " can't be pressed now");
+						break;
+					case "steer":
+						Input.axes["Horizontal"] = Number(words[1]);
+						Wait(Number(words[2]));
+						Input.axes["Horizontal"] = 0;
+						break;
+					case "quit":
+						return false;
+					default:
+						throw new FormatException();
+				}
+			}
+			catch (SystemException e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException) {
+				Console.WriteLine("Commands: wait S, click PATH [K], steer X S, quit");
 			}
 			return true;
 		}

@@ -21,7 +21,7 @@ namespace UnityEngine {
 		internal static List<GameObject> roots = new List<GameObject>();
 
 		// While the host builds the scene no Awake runs; Load ends that.
-		public static bool Loading = true;
+		internal static bool Loading = true;
 
 		static float fixedTimeLeft;
 		static List<Object> pendingDestroy = new List<Object>();

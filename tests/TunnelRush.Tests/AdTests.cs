@@ -8,7 +8,7 @@ namespace TunnelRush.Tests {
 		int Count(string line) { return Regex.Matches(Log, Regex.Escape(line)).Count; }
 
 		[Fact]
-		public void J12_a_rewarded_video_revives_the_player_after_a_crash() {
+		public void J12_a_rewarded_video_revives_the_player_who_then_survives_a_hit_for_two_seconds() {
 			Start();
 			Wait(8);
 			Play();
@@ -16,14 +16,17 @@ namespace TunnelRush.Tests {
 			Wait(1);
 			Press("Canvas/RestartMenu/ContinueButton");
 			Assert.True(Active("Canvas/LoadingScreen"));
-			Wait(0.1f);
-			Assert.False(Active("Canvas/LoadingScreen"));
+			WaitFor(() => GameManager.CurrentState == GameManager.GameState.Playing, 0.1f);
 			Assert.Contains("Fyber: showing rewarded video", Log);
 			Assert.Contains("Analytics: RewardedAd", Log);
-			Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentState);
 			Assert.Equal(1, PlayerPrefs.GetInt("Info.Count"));
 			Assert.Contains("Audio: unpause GameLoop", Log);
-			Wait(1);
+			CanvasGroup flash = Get<CanvasGroup>("Canvas/ScreenFade");
+			WaitFor(() => flash.gameObject.activeSelf && flash.alpha > 0.9f, 0.1f);
+			Assert.False(Active("Canvas/LoadingScreen"));
+			Wait(1.5f);
+			Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentState);
+			Assert.Equal(1, PlayerPrefs.GetInt("Info.Deaths"));
 			Assert.Equal("HUD", Screen);
 			Assert.True(Player.Speed > 0);
 		}
@@ -70,20 +73,6 @@ namespace TunnelRush.Tests {
 			AdvertManager.ShowRewardedAd(success => rewarded = success);
 			Wait(0.1f);
 			Assert.True(rewarded);
-		}
-
-		[Fact]
-		public void A_revived_player_survives_a_hit_within_two_seconds() {
-			Start();
-			Wait(8);
-			Play();
-			Crash();
-			Wait(1);
-			Press("Canvas/RestartMenu/ContinueButton");
-			WaitFor(() => Get<CanvasGroup>("Canvas/ScreenFade").gameObject.activeSelf && Get<CanvasGroup>("Canvas/ScreenFade").alpha > 0.9f, 1);
-			Wait(0.5f);
-			Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentState);
-			Assert.Equal(1, PlayerPrefs.GetInt("Info.Deaths"));
 		}
 
 		[Fact]
