@@ -10,8 +10,6 @@ namespace TunnelRush.Tests {
 			Engine.Load();
 		}
 
-		static void Wait(float seconds) { Host.Program.Wait(seconds); }
-
 		[Fact]
 		public void J15_each_type_tweens_from_its_getter_to_its_end_and_stops_there() {
 			float f = 2;
