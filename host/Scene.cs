@@ -170,7 +170,7 @@ namespace Host {
 			Transform level2 = Add("Level2", levels.transform, typeof(LevelParent)).transform;
 			Section("Sliders", level2, slider, sectionEndFaster, 3, obstacle, coin);
 			Section("Swingers", level2, swinger, sectionEnd, 3, spinner);
-			Section("Outside", level2, outside, inside, 20, jumpPad, plain);
+			Section("Outside", level2, outside, inside, 20, jumpPad);
 			Section("Return", level2, null, sectionEnd, 4, obstacle, coin, swinger);
 			Transform level3 = Add("Level3", levels.transform, typeof(LevelParent)).transform;
 			Section("Mixed", level3, spinner, sectionEndFaster, 5, slider, swinger, spinner, obstacle);

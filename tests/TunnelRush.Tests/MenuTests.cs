@@ -17,9 +17,10 @@ namespace TunnelRush.Tests {
 			Assert.False(Active("Canvas/ScreenFade"));
 			Assert.Contains("Audio: play IntroLoop (loop)", Log);
 			Transform tunnel = Program.Find("LevelManager/MenuSection/ActiveBlocks");
-			float z = tunnel.GetChild(0).position.z;
+			Transform block = tunnel.GetChild(tunnel.childCount - 1);
+			float z = block.position.z;
 			Wait(0.5f);
-			Assert.Equal(z - 10, tunnel.GetChild(0).position.z, 1);
+			Assert.Equal(z - 10, block.position.z, 1);
 
 			int group = PlayerPrefs.GetInt("PlayType_00", -1);
 			Assert.Contains(group == 0 ? "Analytics: AGroup" : "Analytics: BGroup", Log);

@@ -72,7 +72,7 @@ namespace TunnelRush.Tests {
 			Func<BoxCollider, float> turn = c => Mathf.Repeat(Program.Angle(c.transform.position) - Program.Angle(Player.transform.position) + 180, 360) - 180;
 			WaitFor(() => {
 				BoxCollider target = Program.Find("LevelManager").GetComponentsInChildren<BoxCollider>()
-					.Where(c => c.name == name && c.transform.position.z > 0.5f && Math.Abs(turn(c)) < 0.8f * Player.SteerSpeed * c.transform.position.z / Math.Max(1, Player.Speed))
+					.Where(c => c.name == name && c.transform.position.z > 0.5f && Math.Abs(turn(c)) - 10 < Player.SteerSpeed * c.transform.position.z / Math.Max(1, Player.Speed))
 					.OrderBy(c => c.transform.position.z).FirstOrDefault();
 				float delta = target == null ? 0 : turn(target);
 				Input.axes["Horizontal"] = Math.Abs(delta) < 3 ? 0 : Math.Sign(delta) * (Player.InsideTunnel ? 1 : -1);
