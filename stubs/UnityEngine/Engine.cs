@@ -76,7 +76,7 @@ namespace UnityEngine {
 			while (started) {
 				started = false;
 				foreach (Component c in ActiveComponents()) {
-					if (!c.awoken || c.started || c.destroyed) continue;
+					if (!c.awoken || c.started || c.destroyed || !c.gameObject.activeInHierarchy) continue;
 					c.started = started = true;
 					Call(c, "Start");
 				}
