@@ -52,7 +52,7 @@ namespace VelnoLia.SimpleTween {
 		protected abstract void SetValue(float blend);
 
 		// Moves on by time; true once the tween has set its end value.
-		public bool Advance(float time) {
+		internal bool Advance(float time) {
 			elapsed += time;
 			if (elapsed < delay) {
 				return false;
@@ -63,7 +63,7 @@ namespace VelnoLia.SimpleTween {
 		}
 
 		// Every easing gives 0 at t 0 and 1 at t 1.
-		public static float EaseValue(Easing easing, float t) {
+		private static float EaseValue(Easing easing, float t) {
 			const float back = 1.70158f;
 			switch (easing) {
 				case Easing.EaseIn:
