@@ -78,7 +78,7 @@ public class ABManager : MonoBehaviour {
 			case SystemLanguage.English:
 				return "en";
 			case SystemLanguage.Estonian:
-				return "es";
+				return "et";
 			case SystemLanguage.Faroese:
 				return "fa";
 			case SystemLanguage.Finnish:

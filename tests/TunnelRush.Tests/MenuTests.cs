@@ -92,7 +92,7 @@ namespace TunnelRush.Tests {
 			Press("Canvas/SettingsScreen/VolumeButton");
 			float db;
 			Assert.True(Get<SettingsScreen>("Canvas/SettingsScreen").audioMixer.GetFloat("AudioVol", out db));
-			Assert.Equal(20 * Math.Log(1 / 3.0, 5), db, 3);
+			Assert.Equal(20 * Math.Log10(1 / 3.0), db, 3);
 			Assert.Equal(1 / 3f, PlayerPrefs.GetFloat("AudioVol"), 4);
 
 			Press("Canvas/SettingsScreen/Panel/DifficultyButton");
@@ -172,9 +172,9 @@ namespace TunnelRush.Tests {
 			Assert.Equal(0, db, 3);
 			for (int i = 0; i < 4; i++) Press("Canvas/SettingsScreen/VolumeButton");
 			Assert.Equal("Volume3", image.sprite.name);
-			Assert.Equal(-20, SettingsScreen.linearTodB(0.2f), 3);
+			Assert.Equal(-20, SettingsScreen.linearTodB(0.1f), 3);
 			Assert.Equal(-80, SettingsScreen.linearTodB(0.01f));
-			Assert.Equal(0.2f, SettingsScreen.dBToLinear(-20), 4);
+			Assert.Equal(0.1f, SettingsScreen.dBToLinear(-20), 4);
 		}
 	}
 }

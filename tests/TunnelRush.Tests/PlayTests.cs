@@ -88,6 +88,8 @@ namespace TunnelRush.Tests {
 			Player.isInvincible = true;
 			Play();
 			WaitFor(() => Log.Contains("Audio: one-shot Coin"), 3);
+			Wait(0.1f);
+			Assert.DoesNotContain(Program.Find("LevelManager").GetComponentsInChildren<Renderer>().Where(r => r.name == "Coin"), r => r.transform.position.z < Player.transform.position.z);
 			WaitFor(() => Get<Text>("Canvas/InfoPopup").text == "Faster!", 15);
 			Assert.True(Program.Find("LevelManager/Level1/Spinners/ActiveBlocks").childCount > 0);
 

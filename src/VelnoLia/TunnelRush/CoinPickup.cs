@@ -1,5 +1,6 @@
 /*
- * A coin pickup whose Apply override only plays its assigned sound effect through SoundManager.
+ * A coin pickup whose Apply override plays its assigned sound effect through SoundManager and removes
+ * the coin from the tunnel.
  */
 using UnityEngine;
 
@@ -14,6 +15,7 @@ namespace VelnoLia.TunnelRush
         protected override void Apply()
         {
             SoundManager.PlaySfx(sfx);
+            Destroy(gameObject);
         }
     }
 }

@@ -44,6 +44,8 @@ namespace VelnoLia.TunnelRush
 		{
 			if (transition == TransitionDirection.ForwardTransition) {
 				if (GameManager.Player.inputMode == PlayerControl.MobileInputMode.Touch) {
+					leftArrow.gameObject.SetActive(true);
+					rightArrow.gameObject.SetActive(true);
 					SimpleTweener.AddTween<Vector2>(() => new Vector2(0, 180), x => leftArrow.anchoredPosition = x, new Vector2(150, 180), 0.5f);
 					SimpleTweener.AddTween<Vector2>(() => new Vector2(0, 180), x => rightArrow.anchoredPosition = x, new Vector2(-150, 180), 0.5f);
 

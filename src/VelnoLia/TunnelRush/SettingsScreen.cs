@@ -53,7 +53,7 @@ namespace VelnoLia.TunnelRush {
 		}
 		
 		public void OnVolumeChanged(float vol) {
-			// The mixer takes decibels while the button works in 0 to 1; for example, 0.2 becomes
+			// The mixer takes decibels while the button works in 0 to 1; for example, 0.1 becomes
 			// -20 dB.
 			float db = linearTodB(vol);
 
@@ -119,15 +119,15 @@ namespace VelnoLia.TunnelRush {
 		}
 
 		public static float dBToLinear(float db) {
-			// Inverse of linearTodB with base 5: -20 dB gives 5^-1 = 0.2.
-			return Mathf.Pow(5f, db / 20f);
+			// Inverse of linearTodB with base 10: -20 dB gives 10^-1 = 0.1.
+			return Mathf.Pow(10f, db / 20f);
 		}
 		
 		public static float linearTodB(float linear) {
             // Volumes of 0.01 or less map to a fixed -80 dB instead of a logarithm that falls to
             // minus infinity at 0.
             if( linear > 0.01f ) {
-                return (20.0f * Mathf.Log( linear, 5f ));
+                return (20.0f * Mathf.Log( linear, 10f ));
             }
             else {
                 return -80.0f;
