@@ -180,9 +180,9 @@ namespace VelnoLia.TunnelRush
 				if(success) {
 					player.Revive();
 
-					int prevDeaths = PlayerPrefs.GetInt("Info.Count", 0);
-					prevDeaths++;
-					PlayerPrefs.SetInt("Info.Count", prevDeaths);
+					int prevCount = PlayerPrefs.GetInt("Info.Count", 0);
+					prevCount++;
+					PlayerPrefs.SetInt("Info.Count", prevCount);
 
 					MenuControl.CloseMenu();
 					MenuControl.OpenMenu("HUD");
@@ -197,9 +197,9 @@ namespace VelnoLia.TunnelRush
 				AdvertManager.MaybeShowAd();
 			}
 
-			int prevCount = PlayerPrefs.GetInt("Info.Deaths", 0);
-			prevCount++;
-			PlayerPrefs.SetInt("Info.Deaths", prevCount);
+			int prevDeaths = PlayerPrefs.GetInt("Info.Deaths", 0);
+			prevDeaths++;
+			PlayerPrefs.SetInt("Info.Deaths", prevDeaths);
 
 			MenuControl.OpenMenu("RestartMenu");
 		}
