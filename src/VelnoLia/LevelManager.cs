@@ -145,8 +145,8 @@ namespace VelnoLia
                     Random.InitState(seed);
 
                     //set obstacle colors
-                    int count = currentLevelIdx % levelColors.Length;
-                    Color col = levelColors[count];
+                    int colorIdx = currentLevelIdx % levelColors.Length;
+                    Color col = levelColors[colorIdx];
 
                     Debug.Log("Setting Level Sections " + levelIdx);
                     levelSections = levels[levelIdx].Sections;
