@@ -24,7 +24,7 @@ namespace VelnoLia.TunnelRush
 		/// This is the highest page index, not a page count: with 100 levels and 25 per page,
 		/// (100-1)/25 gives 3, so the pages are 0 to 3.
 		/// </summary>
-		private int NumPages {get {return (totalLevels-1) /levelsPerPage;}}
+		private int LastPage {get {return (totalLevels-1) /levelsPerPage;}}
 
 		public override void Initialise() 
 		{
@@ -55,7 +55,7 @@ namespace VelnoLia.TunnelRush
 
 		private void SetPage(int page)
 		{
-			page = Mathf.Clamp(page, 0, NumPages);
+			page = Mathf.Clamp(page, 0, LastPage);
 			currentPage = page;
 
 			int start = page*levelsPerPage;
@@ -69,7 +69,7 @@ namespace VelnoLia.TunnelRush
 			}
 
 			transform.FindChild("PrevLevels").gameObject.SetActive(currentPage>0);
-			transform.FindChild("NextLevels").gameObject.SetActive(currentPage<NumPages);
+			transform.FindChild("NextLevels").gameObject.SetActive(currentPage<LastPage);
 		}
 
 		public void GoToPrevPage()
@@ -107,7 +107,7 @@ namespace VelnoLia.TunnelRush
 
 		public void GoToNextPage()
 		{
-			if (currentPage<NumPages)
+			if (currentPage<LastPage)
 			{
 				SoundManager.PlaySfx("ButtonPress");
 
