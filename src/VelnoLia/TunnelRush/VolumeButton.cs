@@ -31,7 +31,7 @@ namespace VelnoLia.TunnelRush {
 		void OnClick() {
 			spriteIdx = ( spriteIdx + 1 ) % sprites.Length;
 			// Turns the index back into 0 to 1; with 4 sprites, index 2 gives 2/3.
-			float vol = (float)spriteIdx / (float)(sprites.Length-1);
+			float vol = (float)spriteIdx / (sprites.Length-1);
 			SetVolume(vol);
 		}	
 	}
