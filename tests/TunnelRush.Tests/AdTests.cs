@@ -8,7 +8,7 @@ namespace TunnelRush.Tests {
 		int Count(string line) { return Regex.Matches(Log, Regex.Escape(line)).Count; }
 
 		[Fact]
-		public void J12_a_rewarded_video_revives_the_player_who_then_survives_a_hit_for_two_seconds() {
+		public void A_rewarded_video_revives_the_player_who_then_survives_a_hit_for_two_seconds() {
 			Start();
 			Wait(8);
 			Play();
@@ -32,7 +32,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J13_enough_deaths_after_enough_time_show_an_interstitial() {
+		public void Enough_deaths_after_enough_time_show_an_interstitial() {
 			Start();
 			Wait(60);
 			Play();
@@ -54,7 +54,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J16_the_disabled_provider_logs_its_error_and_still_rewards() {
+		public void The_disabled_provider_logs_its_error_and_still_rewards() {
 			bool rewarded = false;
 			new UnityAds().ShowRewardedAdvert(success => rewarded = success);
 			Assert.True(rewarded);

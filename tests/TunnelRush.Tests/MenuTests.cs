@@ -10,7 +10,7 @@ using Xunit;
 namespace TunnelRush.Tests {
 	public class MenuTests : SceneTest {
 		[Fact]
-		public void J1_start_shows_the_menu_reports_the_run_and_keeps_the_group_across_launches() {
+		public void Start_shows_the_menu_reports_the_run_and_keeps_the_group_across_launches() {
 			Start();
 			Assert.Equal("MainMenu", Screen);
 			Assert.True(Active("Canvas/MenuChrome"));
@@ -41,7 +41,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J2_the_main_menu_counts_down_to_midnight() {
+		public void The_main_menu_counts_down_to_midnight() {
 			Start();
 			string shown = Get<Text>("Canvas/MainMenu/Regenerate").text;
 			TimeSpan left = DateTime.Today.AddDays(1) - DateTime.Now;
@@ -51,7 +51,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J10_level_select_opens_on_the_current_page_locks_higher_levels_and_starts_a_level() {
+		public void Level_select_opens_on_the_current_page_locks_higher_levels_and_starts_a_level() {
 			PlayerPrefs.SetInt("CurrentLevel", 27);
 			PlayerPrefs.SetInt("HighestLevel", 30);
 			Start();
@@ -82,7 +82,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J11_settings_step_the_volume_cycle_the_difficulty_and_reset_progress_behind_a_dialog() {
+		public void Settings_step_the_volume_cycle_the_difficulty_and_reset_progress_behind_a_dialog() {
 			PlayerPrefs.SetInt("HighestLevel", 5);
 			Start();
 			Press("Canvas/MainMenu/SettingsButton");

@@ -13,7 +13,7 @@ namespace TunnelRush.Tests {
 		static float Speed() { return float.Parse(Get<Text>("Canvas/HUD/SpeedPanel/Speed").text.TrimEnd('m', '/', 's')); }
 
 		[Fact]
-		public void J3_play_fades_to_the_hud_and_runs_the_level_in_its_colour_at_rising_speed() {
+		public void Play_fades_to_the_hud_and_runs_the_level_in_its_colour_at_rising_speed() {
 			Start();
 			Play();
 			Assert.Equal("HUD", Screen);
@@ -35,7 +35,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J4_steering_turns_the_player_and_tilts_the_ship_and_mobile_steers_by_touch_or_tilt() {
+		public void Steering_turns_the_player_and_tilts_the_ship_and_mobile_steers_by_touch_or_tilt() {
 			Application.isMobilePlatform = true;
 			Start();
 			Player.isInvincible = true;
@@ -65,7 +65,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J5_an_obstacle_ends_the_run_and_restart_plays_again() {
+		public void An_obstacle_ends_the_run_and_restart_plays_again() {
 			Start();
 			Play();
 			Crash();
@@ -83,7 +83,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J6_coins_section_ends_the_outside_switch_and_jump_pads() {
+		public void Coins_section_ends_the_outside_switch_and_jump_pads() {
 			Start();
 			Player.isInvincible = true;
 			Play();
@@ -112,7 +112,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J7_the_last_section_end_completes_the_level_and_next_plays_the_next() {
+		public void The_last_section_end_completes_the_level_and_next_plays_the_next() {
 			Start();
 			Player.isInvincible = true;
 			Play();
@@ -130,7 +130,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J8_pause_stops_time_and_music_while_the_menu_animates_and_resume_brings_them_back() {
+		public void Pause_stops_time_and_music_while_the_menu_animates_and_resume_brings_them_back() {
 			Start();
 			Play();
 			Press("Canvas/HUD/PauseButton");
@@ -150,7 +150,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J9_the_pause_restart_and_completed_menus_go_back_to_the_main_menu() {
+		public void The_pause_restart_and_completed_menus_go_back_to_the_main_menu() {
 			Start();
 			foreach (string menu in new[] { "PauseMenu", "RestartMenu", "LevelCompletedMenu" }) {
 				Player.isInvincible = menu == "LevelCompletedMenu";
@@ -167,7 +167,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J14_scenery_moves_and_the_camera_follows_the_bend() {
+		public void Scenery_moves_and_the_camera_follows_the_bend() {
 			Start();
 			Text countdown = Get<Text>("Canvas/MainMenu/Regenerate");
 			float alpha = countdown.color.a;

@@ -5,7 +5,7 @@ using Xunit;
 namespace TunnelRush.Tests {
 	public class SoundTests : SceneTest {
 		[Fact]
-		public void J17_effects_by_name_and_clip_music_and_a_paused_fade_then_resume() {
+		public void Effects_by_name_and_clip_music_and_a_paused_fade_then_resume() {
 			Start();
 			AudioSource music = Get<SoundManager>("GameManager").musicSource;
 			SoundManager.PlaySfx("Explosion");

@@ -11,7 +11,7 @@ namespace TunnelRush.Tests {
 		}
 
 		[Fact]
-		public void J15_each_type_tweens_from_its_getter_to_its_end_and_stops_there() {
+		public void Each_type_tweens_from_its_getter_to_its_end_and_stops_there() {
 			float f = 2;
 			int i = 0;
 			Vector2 v2 = Vector2.zero;
