@@ -1,6 +1,6 @@
 /*
  * Builds the game's scene in code, as the engine would load it: objects, components, inspector
- * values and button wiring, roots in the order of design.md's "The scene". Art and sound are
+ * values and button wiring, roots in the scene's load order. Art and sound are
  * blank placeholders that carry only their names.
  */
 using System;
